@@ -1,0 +1,34 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps its state in statics, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on a new scene and device, with a main camera on a screen of the given size.
+/// </summary>
+public abstract class SceneTest
+{
+    protected SceneTest()
+    {
+        Host.Reset();
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+    }
+
+    protected static object Get(object target, string name)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null) return field.GetValue(target);
+        }
+        return null;
+    }
+
+    protected static void SetStatic(System.Type type, string name, object value)
+    {
+        type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+    }
+}
