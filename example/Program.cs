@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using GarriRa;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ public static class Program
     public static void Main()
     {
         Orientation();
+        Overrides();
     }
 
     private static void Orientation()
@@ -21,5 +23,87 @@ public static class Program
         camera.AddComponent<Camera>();
         OrientationOverrideManager.OptimizedInit();
         Console.WriteLine($"Screen {Screen.width}x{Screen.height}: IsLandscape {OrientationOverrideManager.IsLandscape()}, IsPortrait {OrientationOverrideManager.IsPortrait()}");
+    }
+
+    private static void Overrides()
+    {
+        Console.WriteLine("== Orientation overrides: store values as portrait and landscape, then apply each");
+        var box = new GameObject("Box").AddComponent<OrientationBoxColliderOverride>();
+        var boxCollider = box.GetComponent<BoxCollider>();
+        boxCollider.size = new Vector3(1, 2, 1);
+        box.CopyBoxColliderValuesToPortrait();
+        boxCollider.size = new Vector3(3, 1, 1);
+        boxCollider.center = new Vector3(0, 0.5f, 0);
+        box.CopyBoxColliderValuesToLandscape();
+        ApplyBoth(box, () => $"size {boxCollider.size} center {boxCollider.center}");
+
+        var sphere = new GameObject("Sphere").AddComponent<OrientationSphereColliderOverride>();
+        var sphereCollider = sphere.GetComponent<SphereCollider>();
+        sphereCollider.radius = 2;
+        sphere.CopySphereColliderValuesToPortrait();
+        sphereCollider.radius = 4;
+        sphere.CopySphereColliderValuesToLandscape();
+        ApplyBoth(sphere, () => $"radius {sphereCollider.radius} center {sphereCollider.center}");
+
+        var cameraOverride = new GameObject("Camera").AddComponent<OrientationCameraOverride>();
+        var camera = cameraOverride.GetComponent<Camera>();
+        camera.farClipPlane = 500;
+        cameraOverride.CopyCameraDataToPortraitOverride();
+        camera.nearClipPlane = 1;
+        camera.farClipPlane = 2000;
+        cameraOverride.CopyCameraDataToLandscapeOverride();
+        ApplyBoth(cameraOverride, () => $"near {camera.nearClipPlane} far {camera.farClipPlane}");
+
+        var renderer = new GameObject("Mesh").AddComponent<Renderer>();
+        var materialOverride = renderer.gameObject.AddComponent<OrientationMaterialOverride>();
+        renderer.sharedMaterial = new Material(new Shader("Tall")) { name = "Tall" };
+        materialOverride.CopyRendererMaterialToPortraitOverride();
+        renderer.sharedMaterial = new Material(new Shader("Wide")) { name = "Wide" };
+        materialOverride.CopyRendererMaterialToLandscapeOverride();
+        ApplyBoth(materialOverride, () => $"material {renderer.sharedMaterial.name}");
+
+        var material = new Material(new Shader("Glow", "_Glow", "_Offset"));
+        var floats = new GameObject("Floats").AddComponent<OrientationMaterialFloatPropertyOverride>();
+        Host.SetField(floats, "_material", material);
+        Host.SetField(floats, "_propertyPairsPortrait", new List<OrientationMaterialFloatPropertyOverride.PropertyPair>
+        {
+            new OrientationMaterialFloatPropertyOverride.PropertyPair { propertyName = "_Glow" }
+        });
+        floats.OnPortraitOverridesChanged();
+        material.SetFloat("_Glow", 0.25f);
+        floats.CopyMaterialPropertyValueToPortraitOverride();
+        material.SetFloat("_Glow", 0.75f);
+        floats.CopyMaterialPropertyValueToLandscapeOverride();
+        ApplyBoth(floats, () => $"_Glow {material.GetFloat("_Glow")}");
+
+        var vectors = new GameObject("Vectors").AddComponent<OrientationMaterialVector3PropertyOverride>();
+        Host.SetField(vectors, "_material", material);
+        Host.SetField(vectors, "_propertyPairsLandscape", new List<OrientationMaterialVector3PropertyOverride.PropertyPair>
+        {
+            new OrientationMaterialVector3PropertyOverride.PropertyPair { propertyName = "_Offset", propertyValue = new Vector3(2, 0, 0) }
+        });
+        vectors.OnLandscapeOverridesChanged();
+        material.SetVector("_Offset", new Vector3(0, 3, 0));
+        vectors.CopyMaterialPropertyValueToPortraitOverride();
+        ApplyBoth(vectors, () => $"_Offset {(Vector3)material.GetVector("_Offset")}");
+        Console.WriteLine($"{vectors.GetShortName()} valid names: {vectors.IsPortraitDataValid()}");
+        Host.SetField(vectors, "_propertyPairsLandscape", new List<OrientationMaterialVector3PropertyOverride.PropertyPair>
+        {
+            new OrientationMaterialVector3PropertyOverride.PropertyPair { propertyName = "_Missing" }
+        });
+        Console.WriteLine($"{vectors.GetShortName()} with _Missing listed, valid names: {vectors.IsLandscapeDataValid()}");
+    }
+
+    private static void ApplyBoth(IOrientationOverride orientationOverride, Func<string> target)
+    {
+        orientationOverride.ApplyPortraitOverrides();
+        PrintStatus("portrait ", orientationOverride, target);
+        orientationOverride.ApplyLandscapeOverridesBatch("Apply landscape");
+        PrintStatus("landscape", orientationOverride, target);
+    }
+
+    private static void PrintStatus(string applied, IOrientationOverride o, Func<string> target)
+    {
+        Console.WriteLine($"{o.GetShortName(),-5} {applied} applied: {target()} | portrait {o.IsDataPortrait()}, landscape {o.IsDataLandscape()}, in sync {o.IsDataInSync()}");
     }
 }

@@ -79,20 +79,36 @@ namespace GarriRa
 
         public void CopyBoxColliderValuesToPortrait()
         {
+            if (HasBoxCollider())
+            {
+                CopyPortraitData(_collider, this);
+            }
         }
 
         public void CopyBoxColliderValuesToLandscape()
         {
+            if (HasBoxCollider())
+            {
+                CopyLandscapeData(_collider, this);
+            }
         }
 
         // ##########################################################################
 
         public void ApplyLandscapeOverrides()
         {
+            if (HasBoxCollider())
+            {
+                CopyLandscapeData(this, _collider);
+            }
         }
 
         public void ApplyPortraitOverrides()
         {
+            if (HasBoxCollider())
+            {
+                CopyPortraitData(this, _collider);
+            }
         }
 
         public bool IsDataPortrait()
@@ -161,10 +177,13 @@ namespace GarriRa
 
         public void ApplyPortraitOverridesBatch(string batchLabel)
         {
+            // The label names an undo step in the editor; outside it the data is simply applied.
+            ApplyPortraitOverrides();
         }
 
         public void ApplyLandscapeOverridesBatch(string batchLabel)
         {
+            ApplyLandscapeOverrides();
         }
 
         public bool IsSaveDirectlyInPrefab()

@@ -74,20 +74,36 @@ namespace GarriRa
 
         public void CopyCameraDataToPortraitOverride()
         {
+            if (HasCamera())
+            {
+                CopyPortraitData(_camera, this);
+            }
         }
 
         public void CopyCameraDataToLandscapeOverride()
         {
+            if (HasCamera())
+            {
+                CopyLandscapeData(_camera, this);
+            }
         }
 
         // ##########################################################################
 
         public void ApplyLandscapeOverrides()
         {
+            if (HasCamera())
+            {
+                CopyLandscapeData(this, _camera);
+            }
         }
 
         public void ApplyPortraitOverrides()
         {
+            if (HasCamera())
+            {
+                CopyPortraitData(this, _camera);
+            }
         }
 
         public bool IsDataPortrait()
@@ -147,10 +163,13 @@ namespace GarriRa
 
         public void ApplyPortraitOverridesBatch(string batchLabel)
         {
+            // The label names an undo step in the editor; outside it the data is simply applied.
+            ApplyPortraitOverrides();
         }
 
         public void ApplyLandscapeOverridesBatch(string batchLabel)
         {
+            ApplyLandscapeOverrides();
         }
 
         public bool IsSaveDirectlyInPrefab()
@@ -174,10 +193,14 @@ namespace GarriRa
 
             public void ApplyToCameraValues(Camera targetCamera)
             {
+                targetCamera.nearClipPlane = nearClipPlane;
+                targetCamera.farClipPlane = farClipPlane;
             }
 
             public void CopyFromCameraValues(Camera sourceCamera)
             {
+                nearClipPlane = sourceCamera.nearClipPlane;
+                farClipPlane = sourceCamera.farClipPlane;
             }
         }
     }

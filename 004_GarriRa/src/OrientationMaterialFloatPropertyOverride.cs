@@ -146,18 +146,34 @@ namespace GarriRa
 
         public void CopyMaterialPropertyValueToPortraitOverride()
         {
+            if (HasMaterial())
+            {
+                CopyPortraitData(_material, this);
+            }
         }
 
         public void CopyMaterialPropertyValueToLandscapeOverride()
         {
+            if (HasMaterial())
+            {
+                CopyLandscapeData(_material, this);
+            }
         }
 
         public void ApplyLandscapeOverrides()
         {
+            if (HasMaterial())
+            {
+                CopyLandscapeData(this, _material);
+            }
         }
 
         public void ApplyPortraitOverrides()
         {
+            if (HasMaterial())
+            {
+                CopyPortraitData(this, _material);
+            }
         }
 
         public bool IsDataPortrait()
@@ -222,12 +238,19 @@ namespace GarriRa
         private bool AreOverridePropertyNamesValid(List<PropertyPair> propertyPairList)
         {
             bool valid = true;
+            foreach (PropertyPair pair in propertyPairList)
+            {
+                if (!IsShaderPropertyValid(pair.propertyName))
+                {
+                    valid = false;
+                }
+            }
             return valid;
         }
 
         private bool IsShaderPropertyValid(string property)
         {
-            return false;
+            return HasMaterial() && _material.HasProperty(property);
         }
 
         public GameObject GetGameObject()
@@ -244,10 +267,13 @@ namespace GarriRa
 
         public void ApplyPortraitOverridesBatch(string batchLabel)
         {
+            // The label names an undo step in the editor; outside it the data is simply applied.
+            ApplyPortraitOverrides();
         }
 
         public void ApplyLandscapeOverridesBatch(string batchLabel)
         {
+            ApplyLandscapeOverrides();
         }
 
         public bool IsSaveDirectlyInPrefab()

@@ -73,20 +73,36 @@ namespace GarriRa
 
         public void CopyRendererMaterialToPortraitOverride()
         {
+            if (HasRenderer())
+            {
+                CopyPortraitData(_renderer, this);
+            }
         }
 
         public void CopyRendererMaterialToLandscapeOverride()
         {
+            if (HasRenderer())
+            {
+                CopyLandscapeData(_renderer, this);
+            }
         }
 
         // ##########################################################################
 
         public void ApplyLandscapeOverrides()
         {
+            if (HasRenderer())
+            {
+                CopyLandscapeData(this, _renderer);
+            }
         }
 
         public void ApplyPortraitOverrides()
         {
+            if (HasRenderer())
+            {
+                CopyPortraitData(this, _renderer);
+            }
         }
 
         public bool IsDataPortrait()
@@ -152,10 +168,13 @@ namespace GarriRa
 
         public void ApplyPortraitOverridesBatch(string batchLabel)
         {
+            // The label names an undo step in the editor; outside it the data is simply applied.
+            ApplyPortraitOverrides();
         }
 
         public void ApplyLandscapeOverridesBatch(string batchLabel)
         {
+            ApplyLandscapeOverrides();
         }
 
         public bool IsSaveDirectlyInPrefab()

@@ -78,20 +78,36 @@ namespace GarriRa
 
         public void CopySphereColliderValuesToPortrait()
         {
+            if (HasSphereCollider())
+            {
+                CopyPortraitData(_collider, this);
+            }
         }
 
         public void CopySphereColliderValuesToLandscape()
         {
+            if (HasSphereCollider())
+            {
+                CopyLandscapeData(_collider, this);
+            }
         }
 
         // ##########################################################################
 
         public void ApplyLandscapeOverrides()
         {
+            if (HasSphereCollider())
+            {
+                CopyLandscapeData(this, _collider);
+            }
         }
 
         public void ApplyPortraitOverrides()
         {
+            if (HasSphereCollider())
+            {
+                CopyPortraitData(this, _collider);
+            }
         }
 
         public bool IsDataPortrait()
@@ -155,10 +171,13 @@ namespace GarriRa
 
         public void ApplyPortraitOverridesBatch(string batchLabel)
         {
+            // The label names an undo step in the editor; outside it the data is simply applied.
+            ApplyPortraitOverrides();
         }
 
         public void ApplyLandscapeOverridesBatch(string batchLabel)
         {
+            ApplyLandscapeOverrides();
         }
 
         public bool IsSaveDirectlyInPrefab()
