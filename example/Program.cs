@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using GarriRa;
 using UnityEngine;
 
@@ -13,6 +14,7 @@ public static class Program
     {
         Orientation();
         Overrides();
+        Sharing();
     }
 
     private static void Orientation()
@@ -105,5 +107,23 @@ public static class Program
     private static void PrintStatus(string applied, IOrientationOverride o, Func<string> target)
     {
         Console.WriteLine($"{o.GetShortName(),-5} {applied} applied: {target()} | portrait {o.IsDataPortrait()}, landscape {o.IsDataLandscape()}, in sync {o.IsDataInSync()}");
+    }
+
+    private static void Sharing()
+    {
+        Console.WriteLine("== Native sharing (the device stand-in prints what it receives)");
+        var sharing = NativeSharing.Instance;
+        sharing.OnShareCallback = (success, extraInformation) => Console.WriteLine($"callback: success {success}, \"{extraInformation}\"");
+        Console.WriteLine($"Authorisation before: {sharing.GetAuthorisationStatus()}");
+        var image = Path.Combine(Application.persistentDataPath, "photo.png");
+        File.WriteAllBytes(image, new Texture2D(4, 4).EncodeToPNG());
+        sharing.Post("Hello from the example");
+        sharing.Post(image, "A photo");
+        sharing.Post(image, "A photo by mail", "Our photo");
+        sharing.Post(new Texture2D(8, 8), "A screenshot");
+        sharing.SendEmail("friend@example.com", "Hi", "See the attachment", image);
+        sharing.SaveImageToGallery(image, "Photo", "A blank photo", "Example");
+        Console.WriteLine($"Authorisation after: {sharing.GetAuthorisationStatus()}");
+        sharing.Post(Path.Combine(Application.persistentDataPath, "missing.png"), "A missing photo");
     }
 }

@@ -12,6 +12,13 @@ namespace GarriRa
         public NativeSharingPlatform platform { get; private set; }
         private static NativeSharing _instance;
 
+        public NativeSharing()
+        {
+#if UNITY_IOS
+            platform = new NativeSharingIOS();
+#endif
+        }
+
         public static NativeSharing Instance
         {
             get
