@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using GarriRa;
 using UnityEngine;
+using UnityEngine.UI;
+using WelviTor;
 
 /// <summary>
 /// Does the host's part that Unity plays for these scripts: builds the objects, sets their
@@ -15,6 +17,7 @@ public static class Program
         Orientation();
         Overrides();
         Sharing();
+        DrawnCursor();
     }
 
     private static void Orientation()
@@ -125,5 +128,92 @@ public static class Program
         sharing.SaveImageToGallery(image, "Photo", "A blank photo", "Example");
         Console.WriteLine($"Authorisation after: {sharing.GetAuthorisationStatus()}");
         sharing.Post(Path.Combine(Application.persistentDataPath, "missing.png"), "A missing photo");
+    }
+
+    private static void DrawnCursor()
+    {
+        Console.WriteLine("== Drawn cursor on a 1920x1080 screen, canvas 960x540 at scale 2");
+        var canvas = new GameObject("Canvas").AddComponent<Canvas>();
+        var canvasRect = canvas.gameObject.AddComponent<RectTransform>();
+        canvasRect.sizeDelta = new Vector2(960, 540);
+        canvasRect.localScale = new Vector3(2, 2, 1);
+        var image = new GameObject("Cursor Image").AddComponent<RawImage>();
+        image.material = new Material(new Shader("Cursor", "_Fill", "_Alpha", "_GradientTex"));
+        var sharedMaterial = image.material;
+        var shadow = new GameObject("Drop Shadow").AddComponent<RawImage>();
+
+        // The scene's fields are set before the cursor wakes, as loading a scene does.
+        var cursorObject = new GameObject("Cursor");
+        cursorObject.SetActive(false);
+        var cursorRect = cursorObject.AddComponent<RectTransform>();
+        var cursor = cursorObject.AddComponent<MVCursor>();
+        var cursorRenderer = cursorObject.GetComponent<CursorRenderer>();
+        Host.SetField(cursor, "_canvas", canvas);
+        Host.SetField(cursor, "_mouseRect", cursorRect);
+        Host.SetField(cursor, "_cursorRenderer", cursorRenderer);
+        Host.SetField(cursorRenderer, "_cursorPref", MakeCursorPref("Arrow", 50));
+        Host.SetField(cursorRenderer, "_cursorImage", image);
+        Host.SetField(cursorRenderer, "_dropShadowImage", shadow);
+        Host.SetField(cursorRenderer, "_mouseRect", cursorRect);
+        cursorObject.SetActive(true);
+        var swapCursor = new GameObject("Swap").AddComponent<SwapCursor>();
+        swapCursor._cursors = new[] { MakeCursorPref("Hand", 80), null };
+
+        Console.WriteLine($"Service instance set: {Service<MVCursor>.Instance == cursor}, system cursor visible {Cursor.visible}, {Cursor.lockState}, glow keyword {Shader.IsKeywordEnabled("GLOBAL_MOUSE_CENTERED_GLOW_ON")}");
+        MoveCursor("moved to (400, 300)", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        Console.WriteLine($"Draws its own material copy: {image.material != sharedMaterial}, shared material's _Fill {sharedMaterial.GetFloat("_Fill")}");
+        MoveCursor("moved to (1000, 700)", cursor, new Vector2(1000, 700), cursorRect, image, shadow);
+        MoveCursor("moved outside to (2500, -40)", cursor, new Vector2(2500, -40), cursorRect, image, shadow);
+        Console.WriteLine($"_mousePosition {Shader.GetGlobalVector("_mousePosition")}");
+        cursor.ShowClickedCursor();
+        MoveCursor("clicked, input enabled", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        cursor.ShowDefaultCursor();
+        MoveCursor("released", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        cursor.DisableGameCursor();
+        cursor.ShowClickedCursor();
+        MoveCursor("clicked, game input disabled", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        cursor.SetIsOverUI(true);
+        cursor.ShowClickedCursor();
+        MoveCursor("clicked over UI", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        cursor.ShowDefaultCursor();
+        cursor.EnableGameCursor();
+        cursor.HideCursor();
+        MoveCursor("hidden", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        cursor.ShowCursor();
+        MoveCursor("shown", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        swapCursor.Swap(0);
+        MoveCursor("swapped to Hand", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+        swapCursor.Swap(1);
+        swapCursor.Swap(5);
+        MoveCursor("empty slot, index 5 ignored", cursor, new Vector2(400, 300), cursorRect, image, shadow);
+    }
+
+    private static CursorPref MakeCursorPref(string name, float maxSize)
+    {
+        var pref = ScriptableObject.CreateInstance<CursorPref>();
+        pref.cursorImage = new Texture2D(32, 32) { name = name };
+        pref.dropShadowImage = new Texture2D(32, 32) { name = name + " Shadow" };
+        pref.sdfImage = new Texture2D(32, 32) { name = name + " SDF" };
+        pref.cursorColourEnabled = new Color(1, 1, 1);
+        pref.dropShadowColourEnabled = new Color(0, 0, 0, 0.5f);
+        pref.maxSize = maxSize;
+        pref.clickedSizeInputDisabled = 40;
+        return pref;
+    }
+
+    /// <summary>
+    /// Runs half a second of frames, handing the pointer to the cursor each frame as the game's
+    /// input does, then prints what the cursor shows.
+    /// </summary>
+    private static void MoveCursor(string step, MVCursor cursor, Vector2 pointer, RectTransform cursorRect, RawImage image, RawImage shadow)
+    {
+        for (int frame = 0; frame < 30; frame++)
+        {
+            Host.RunFrame();
+            cursor.OnUpdate(pointer);
+        }
+        var material = image.material;
+        Console.WriteLine($"{step,-29} active {cursor.gameObject.activeSelf}, position {cursorRect.anchoredPosition}, size {cursorRect.sizeDelta.x:F1}, "
+            + $"_Fill {material.GetFloat("_Fill"):F2}, _Alpha {material.GetFloat("_Alpha")}, textures {image.texture.name} / {shadow.texture.name} / {material.GetTexture("_GradientTex").name}");
     }
 }
