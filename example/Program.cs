@@ -18,6 +18,7 @@ public static class Program
         Overrides();
         Sharing();
         DrawnCursor();
+        Performance();
     }
 
     private static void Orientation()
@@ -215,5 +216,28 @@ public static class Program
         var material = image.material;
         Console.WriteLine($"{step,-29} active {cursor.gameObject.activeSelf}, position {cursorRect.anchoredPosition}, size {cursorRect.sizeDelta.x:F1}, "
             + $"_Fill {material.GetFloat("_Fill"):F2}, _Alpha {material.GetFloat("_Alpha")}, textures {image.texture.name} / {shadow.texture.name} / {material.GetTexture("_GradientTex").name}");
+    }
+
+    private static void Performance()
+    {
+        Console.WriteLine("== Performance settings on a 1920x1080 screen that lists 1280x720, 1920x1080 twice and 400x300");
+        Host.SetScreen(1920, 1080, Size(1280, 720), Size(1920, 1080), Size(1920, 1080), Size(400, 300));
+        var settings = PerformanceSettings.Instance;
+        settings.Init(PerformanceSettings.AALevel._2, 60);
+        var resolutions = settings.GetAvailableResolutions();
+        Console.WriteLine($"Resolutions: {string.Join(", ", resolutions)}; current index {PerformanceSettings.GetCurrentResolutionIdx(resolutions)}");
+        Console.WriteLine($"Anti-aliasing levels: {string.Join(", ", settings.GetAvailableAntiAliasingLevels())}; current {settings.currentAALevel}");
+        settings.SetAndSaveResolution(new Vector2Int(1280, 720));
+        settings.SetAndSaveResolution(new Vector2Int(1024, 768));
+        settings.SetAndSaveAntiAliasingLevel(PerformanceSettings.AALevel._8);
+        settings.SetAndSaveFrameRate(30);
+        Console.WriteLine($"Engine reports: screen {Screen.width}x{Screen.height}, antiAliasing {QualitySettings.antiAliasing}, targetFrameRate {Application.targetFrameRate}, current index {PerformanceSettings.GetCurrentResolutionIdx(resolutions)}");
+        Console.WriteLine($"Stored: {CommonPlayerPrefs.RESOLUTION_X} {PlayerPrefs.GetInt(CommonPlayerPrefs.RESOLUTION_X)}, {CommonPlayerPrefs.RESOLUTION_Y} {PlayerPrefs.GetInt(CommonPlayerPrefs.RESOLUTION_Y)}, "
+            + $"{CommonPlayerPrefs.ANTI_ALIASING} {PlayerPrefs.GetInt(CommonPlayerPrefs.ANTI_ALIASING)}, {CommonPlayerPrefs.FRAME_RATE} {PlayerPrefs.GetInt(CommonPlayerPrefs.FRAME_RATE)}");
+    }
+
+    private static Resolution Size(int width, int height)
+    {
+        return new Resolution { width = width, height = height };
     }
 }
