@@ -4,6 +4,7 @@ using System.IO;
 using GarriRa;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using WelviTor;
 
 /// <summary>
@@ -19,6 +20,7 @@ public static class Program
         Sharing();
         DrawnCursor();
         Performance();
+        IntroVideo();
     }
 
     private static void Orientation()
@@ -239,5 +241,44 @@ public static class Program
     private static Resolution Size(int width, int height)
     {
         return new Resolution { width = width, height = height };
+    }
+
+    private static void IntroVideo()
+    {
+        Console.WriteLine("== Intro video on a 1920x1080 screen, a 10 s clip, frames of 0.5 s");
+        Host.SetScreen(1920, 1080);
+        var videoObject = new GameObject("Intro Video");
+        videoObject.SetActive(false);
+        var player = videoObject.AddComponent<VideoPlayer>();
+        player.length = 10;
+        var video = videoObject.AddComponent<AppleArcadeVideo>();
+        Host.SetField(video, "_videoPlayer", player);
+        Host.SetField(video, "_playOnStart", true);
+        video.OnVideoCompleted = () => Console.WriteLine("OnVideoCompleted called");
+        videoObject.SetActive(true);
+        Host.RunFrame(0.5f);
+        Console.WriteLine($"First viewing plays {Path.GetRelativePath(Application.streamingAssetsPath, player.url)}");
+        PlayVideo(video, player, 4, true);
+        PlayVideo(video, player, 30, false);
+
+        videoObject.SetActive(true);
+        video.StartVideo();
+        Console.WriteLine($"Second viewing plays {Path.GetRelativePath(Application.streamingAssetsPath, player.url)}");
+        PlayVideo(video, player, 2, true);
+        PlayVideo(video, player, 3, true);
+    }
+
+    /// <summary>
+    /// Runs frames while the clip plays, then presses a key if asked, and prints the state.
+    /// </summary>
+    private static void PlayVideo(AppleArcadeVideo video, VideoPlayer player, int frames, bool pressKey)
+    {
+        for (int frame = 0; frame < frames && video.gameObject.activeSelf; frame++) Host.RunFrame(0.5f);
+        if (pressKey)
+        {
+            Host.PressKey();
+            Host.RunFrame(0.5f);
+        }
+        Console.WriteLine($"{(pressKey ? "key pressed" : "played on")} at {player.time:F1} s: Complete {video.Complete}, active {video.gameObject.activeSelf}, playing {player.isPlaying}");
     }
 }
