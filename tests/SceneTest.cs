@@ -17,16 +17,6 @@ public abstract class SceneTest
         camera.AddComponent<Camera>();
     }
 
-    protected static object Get(object target, string name)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return field.GetValue(target);
-        }
-        return null;
-    }
-
     protected static void SetStatic(System.Type type, string name, object value)
     {
         type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
