@@ -233,6 +233,7 @@ public static class Program
         settings.SetAndSaveResolution(new Vector2Int(1024, 768));
         settings.SetAndSaveAntiAliasingLevel(PerformanceSettings.AALevel._8);
         settings.SetAndSaveFrameRate(30);
+        Host.RunFrame();
         Console.WriteLine($"Engine reports: screen {Screen.width}x{Screen.height}, antiAliasing {QualitySettings.antiAliasing}, targetFrameRate {Application.targetFrameRate}, current index {PerformanceSettings.GetCurrentResolutionIdx(resolutions)}");
         Console.WriteLine($"Stored: {CommonPlayerPrefs.RESOLUTION_X} {PlayerPrefs.GetInt(CommonPlayerPrefs.RESOLUTION_X)}, {CommonPlayerPrefs.RESOLUTION_Y} {PlayerPrefs.GetInt(CommonPlayerPrefs.RESOLUTION_Y)}, "
             + $"{CommonPlayerPrefs.ANTI_ALIASING} {PlayerPrefs.GetInt(CommonPlayerPrefs.ANTI_ALIASING)}, {CommonPlayerPrefs.FRAME_RATE} {PlayerPrefs.GetInt(CommonPlayerPrefs.FRAME_RATE)}");

@@ -86,6 +86,7 @@ public class CursorTests : SceneTest
     {
         Shader.EnableKeyword(GLOW);
         Host.SetScreen(1080, 1920);
+        Host.SetField(_cursor, "_cursorRenderer", null);
         _cursor.gameObject.SetActive(true);
 
         Assert.False(_image.enabled || _shadow.enabled);

@@ -22,6 +22,7 @@ public class PerformanceSettingsTests : SceneTest
 
     private static (int, int, int, int) Engine()
     {
+        Host.RunFrame();
         return (Screen.width, Screen.height, QualitySettings.antiAliasing, Application.targetFrameRate);
     }
 
@@ -55,6 +56,7 @@ public class PerformanceSettingsTests : SceneTest
         Host.SetScreen(300, 200, Size(1280, 720), Size(640, 480), Size(800, 600));
 
         Instance.Init(AALevel._0, 60);
+        Host.RunFrame();
 
         Assert.Equal((640, 480), (Screen.width, Screen.height));
     }

@@ -22,8 +22,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
         public static bool fullScreen { get; set; } = true;
         public static Resolution[] resolutions { get; internal set; } = new Resolution[0];
 
@@ -32,13 +32,15 @@ namespace UnityEngine
         /// </summary>
         public static Resolution currentResolution { get; internal set; } = new Resolution { width = 1920, height = 1080 };
 
+        internal static Resolution? s_requested;
+
         /// <summary>
-        /// Takes effect at once: width and height report the new size straight after the call.
+        /// Takes effect when the current frame ends: until then width and height report the old
+        /// size.
         /// </summary>
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            Screen.width = width;
-            Screen.height = height;
+            s_requested = new Resolution { width = width, height = height };
             fullScreen = fullscreen;
         }
     }

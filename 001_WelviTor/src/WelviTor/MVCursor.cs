@@ -44,12 +44,12 @@ namespace WelviTor
         {
             // Portrait skips service registration and canvas lookup, so _canvasRect stays null
             // there.
+            if(_cursorRenderer == null)
+                _cursorRenderer = GetComponent<CursorRenderer>();
+
             if(GarriRa.OrientationOverrideManager.IsLandscape(true))
             {
                 base.Awake();
-
-                if(_cursorRenderer == null)
-                    _cursorRenderer = GetComponent<CursorRenderer>();
 
                 EnableGameCursor();
                 EnableUICursor();

@@ -122,8 +122,8 @@ namespace WelviTor {
         /// so that the next time the app runs the same resolution will be used.
         /// </summary>
         public void SetAndSaveResolution(Vector2Int resolution) {
-            // Saves only when the size is in the valid list and the screen reports it after
-            // applying, so a rejected size never overwrites the stored one.
+            // Saves only when the size is in the valid list, so a rejected size never overwrites
+            // the stored one.
             if (TrySetResolution(resolution.x, resolution.y)) {
                 PlayerPrefs.SetInt("resolutionX", resolution.x);
                 PlayerPrefs.SetInt("resolutionY", resolution.y);
@@ -135,10 +135,8 @@ namespace WelviTor {
             Debug.Log($"Screen resolution was {Screen.currentResolution.width}x{Screen.currentResolution.height}");
             Debug.Log($"Setting screen resolution to {resolution.x}x{resolution.y}");
             Screen.SetResolution(resolution.x, resolution.y, Screen.fullScreen);
-            // Returns true only if Screen.width and Screen.height already report the requested
-            // size right after the call.
-            if (Screen.width != resolution.x || Screen.height != resolution.y) return false;
-
+            // Screen.width and Screen.height report the new size only after the frame, so the
+            // request counts as applied.
             return true;
         }
 
