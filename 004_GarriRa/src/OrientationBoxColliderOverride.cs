@@ -137,9 +137,9 @@ namespace GarriRa
 
         public bool IsUnnecessary()
         {
-            // HasBoxCollider is false whenever the two checks before it pass, since both need a
-            // collider, so as written this never returns true.
-            return IsDataPortrait() && IsDataLandscape() && !HasBoxCollider();
+            // Unnecessary when both orientations hold the collider's current values, or when there
+            // is no collider to override.
+            return (IsDataPortrait() && IsDataLandscape()) || !HasBoxCollider();
         }
 
         public bool IsPortraitDataValid()

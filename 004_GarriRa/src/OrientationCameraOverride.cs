@@ -130,9 +130,7 @@ namespace GarriRa
 
         public bool IsUnnecessary()
         {
-            // This needs a camera for the first two checks and no camera for the third, so it
-            // never returns true.
-            return IsDataPortrait() && IsDataLandscape() && !HasCamera();
+            return (IsDataPortrait() && IsDataLandscape()) || !HasCamera();
         }
 
         public bool IsPortraitDataValid()

@@ -107,14 +107,12 @@ namespace GarriRa
 
         public bool IsDataPortrait()
         {
-            // Only portrait also needs a non-null material, so a null landscape slot can match a
-            // renderer with no material.
             return HasRenderer() && _renderer.sharedMaterial == _portrait && HasValidMaterialInRender();
         }
 
         public bool IsDataLandscape()
         {
-            return HasRenderer() && _renderer.sharedMaterial == _landscape;
+            return HasRenderer() && _renderer.sharedMaterial == _landscape && HasValidMaterialInRender();
         }
 
         public bool IsUsingOverride()
@@ -129,9 +127,7 @@ namespace GarriRa
 
         public bool IsUnnecessary()
         {
-            // Needs a renderer for the first two checks and none for the third, so it never
-            // returns true.
-            return IsDataPortrait() && IsDataLandscape() && !HasRenderer();
+            return (IsDataPortrait() && IsDataLandscape()) || !HasRenderer();
         }
 
         public bool IsPortraitDataValid()

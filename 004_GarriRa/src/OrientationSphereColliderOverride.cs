@@ -133,9 +133,7 @@ namespace GarriRa
 
         public bool IsUnnecessary()
         {
-            // HasSphereCollider is false whenever the two checks before it pass, so as written
-            // this never returns true.
-            return IsDataPortrait() && IsDataLandscape() && !HasSphereCollider();
+            return (IsDataPortrait() && IsDataLandscape()) || !HasSphereCollider();
         }
 
         public bool IsPortraitDataValid()
