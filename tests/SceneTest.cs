@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts on a new scene and device, with a main camera on a screen of the given size.
+/// Each test starts on a new scene and device, with a main camera on a 1920x1080 screen.
 /// </summary>
 public abstract class SceneTest
 {
