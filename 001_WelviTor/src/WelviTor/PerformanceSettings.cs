@@ -54,27 +54,27 @@ namespace WelviTor {
             var useSavedData = OrientationOverrideManager.IsLandscape(true);
 
             // anti aliasing
-            if (useSavedData && PlayerPrefs.HasKey("antiAliasingLevel")) {
-                SetAntiAliasingLevel((AALevel)PlayerPrefs.GetInt("antiAliasingLevel"));
+            if (useSavedData && PlayerPrefs.HasKey(CommonPlayerPrefs.ANTI_ALIASING)) {
+                SetAntiAliasingLevel((AALevel)PlayerPrefs.GetInt(CommonPlayerPrefs.ANTI_ALIASING));
             } else {
                 SetAntiAliasingLevel(defaultAALevel);
             }
 
             // resolution
-            if (useSavedData && PlayerPrefs.HasKey("resolutionX") && PlayerPrefs.HasKey("resolutionY")) {
+            if (useSavedData && PlayerPrefs.HasKey(CommonPlayerPrefs.RESOLUTION_X) && PlayerPrefs.HasKey(CommonPlayerPrefs.RESOLUTION_Y)) {
                 // A saved size is applied only if it still appears in this device's list.
                 // Otherwise it is ignored and the resolution is left as it was.
                 TrySetResolution(
-                    PlayerPrefs.GetInt("resolutionX"),
-                    PlayerPrefs.GetInt("resolutionY")
+                    PlayerPrefs.GetInt(CommonPlayerPrefs.RESOLUTION_X),
+                    PlayerPrefs.GetInt(CommonPlayerPrefs.RESOLUTION_Y)
                 );
             }
 
             // fix resolution if it was previously set to a broken value
             ConstrainResolution();
 
-            if (useSavedData && PlayerPrefs.HasKey("frameRate")) {
-                SetFrameRate(PlayerPrefs.GetInt("frameRate"));
+            if (useSavedData && PlayerPrefs.HasKey(CommonPlayerPrefs.FRAME_RATE)) {
+                SetFrameRate(PlayerPrefs.GetInt(CommonPlayerPrefs.FRAME_RATE));
             } else {
                 SetFrameRate(defaultFrameRate);
             }
@@ -107,7 +107,7 @@ namespace WelviTor {
         /// </summary>
         public void SetAndSaveAntiAliasingLevel(AALevel antiAliasingLevel) {
             SetAntiAliasingLevel(antiAliasingLevel);
-            PlayerPrefs.SetInt("antiAliasingLevel", (int)antiAliasingLevel);
+            PlayerPrefs.SetInt(CommonPlayerPrefs.ANTI_ALIASING, (int)antiAliasingLevel);
         }
 
         /// <summary>
@@ -125,8 +125,8 @@ namespace WelviTor {
             // Saves only when the size is in the valid list, so a rejected size never overwrites
             // the stored one.
             if (TrySetResolution(resolution.x, resolution.y)) {
-                PlayerPrefs.SetInt("resolutionX", resolution.x);
-                PlayerPrefs.SetInt("resolutionY", resolution.y);
+                PlayerPrefs.SetInt(CommonPlayerPrefs.RESOLUTION_X, resolution.x);
+                PlayerPrefs.SetInt(CommonPlayerPrefs.RESOLUTION_Y, resolution.y);
             }
         }
 
@@ -265,7 +265,7 @@ namespace WelviTor {
         /// </summary>
         public void SetAndSaveFrameRate(int value) {
             SetFrameRate(value);
-            PlayerPrefs.SetInt("frameRate", value);
+            PlayerPrefs.SetInt(CommonPlayerPrefs.FRAME_RATE, value);
         }
 
         private void SetFrameRate(int value) {
